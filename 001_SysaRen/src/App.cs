@@ -7,7 +7,7 @@ namespace SysaRen;
 /// <summary>
 ///     App.xaml の相互作用ロジック
 /// </summary>
-public class App : Application
+public partial class App : Application
 {
     public static MainWindow? main_windows;
 
