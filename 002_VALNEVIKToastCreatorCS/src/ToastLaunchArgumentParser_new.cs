@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Microsoft.Win32;
+using Registry = Microsoft.Win32.Registry;
 using TsDotNetLib;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Windows.Data.Xml.Dom;
