@@ -468,7 +468,7 @@ namespace CDPOSKShortcuts
             {
                 if (enable == value) return;
                 enable = value;
-                OnPropertyChanged("enable");
+                OnPropertyChanged("Enable");
             }
         }
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CDPOSKShortcuts
+{
+    public partial class App : Application
+    {
+    }
+}

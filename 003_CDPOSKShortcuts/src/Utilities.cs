@@ -1,0 +1,9 @@
+namespace CDPOSKShortcuts
+{
+    /// <summary>
+    /// Shared helpers of the keyboard; ViewModel only constructs it.
+    /// </summary>
+    public class Utilities
+    {
+    }
+}
