@@ -158,13 +158,12 @@ int EnumDisplayDevicesW(const uint16_t *device, uint32_t index, DISPLAY_DEVICEW 
     put_wide(dd->DeviceName, 32, text);
     put_wide(dd->DeviceString, 128, "Generic PnP Monitor");
     dd->StateFlags = DISPLAY_DEVICE_ACTIVE | DISPLAY_DEVICE_ATTACHED;
-    if (flags & EDD_GET_DEVICE_INTERFACE_NAME)
+    /* ColorSyncLib asks monitors for their interface names only. */
+    if (flags & EDD_GET_DEVICE_INTERFACE_NAME) {
         snprintf(text, sizeof(text), "\\\\?\\DISPLAY#%s#%s#{e6f07b5f-ee97-4a90-b076-33f57bf4eaa7}",
                  adapter->monitors[index].hardware_id, adapter->monitors[index].instance);
-    else
-        snprintf(text, sizeof(text), "MONITOR\\%s\\{4d36e96e-e325-11ce-bfc1-08002be10318}\\%04u",
-                 adapter->monitors[index].hardware_id, index);
-    put_wide(dd->DeviceID, 128, text);
+        put_wide(dd->DeviceID, 128, text);
+    }
     return 1;
 }
 
