@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows;
+using Microsoft.Toolkit.Uwp.Notifications;
 using TsDotNetLib;
 
 namespace VALNEVIKToastCreatorCS
@@ -17,7 +18,18 @@ namespace VALNEVIKToastCreatorCS
         {
             base.OnStartup(e);
             InitialLog();
-            new ToastLaunchArgumentParser(e.Args).LaunchToast();
+            ToastLaunchArgumentParser parser = new ToastLaunchArgumentParser(e.Args);
+            try
+            {
+                // CreateToastNotifier throws unless the app id and the activator are registered first.
+                DesktopNotificationManagerCompat.RegisterAumidAndComServer<ToastActivator>(parser.appID);
+                DesktopNotificationManagerCompat.RegisterActivator<ToastActivator>();
+            }
+            catch (Exception ex)
+            {
+                Log.LogWrite(App._log, LogType.ERROR, MethodBase.GetCurrentMethod().Name, $"register ex: {ex.ToString()}");
+            }
+            parser.LaunchToast();
             Shutdown();
         }
 

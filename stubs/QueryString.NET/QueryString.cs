@@ -8,7 +8,8 @@ namespace Microsoft.QueryStringDotNET
 {
     /// <summary>
     /// Ordered name=value pairs, built with a collection initializer and written out by ToString
-    /// as "name=value" joined by "&amp;", names and values URL-encoded.
+    /// as "name=value" joined by "&amp;", names and values URL-encoded; a null value writes the
+    /// name alone.
     /// </summary>
     public class QueryString : IEnumerable<KeyValuePair<string, string>>
     {
@@ -21,7 +22,7 @@ namespace Microsoft.QueryStringDotNET
 
         public override string ToString()
         {
-            return string.Join("&", _pairs.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+            return string.Join("&", _pairs.Select(p => p.Value == null ? Uri.EscapeDataString(p.Key) : Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
 
         public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
