@@ -15,7 +15,7 @@ namespace CDPOSKShortcuts
         /// The layouts folder that the installer fills, the same one that holds ViewModel's fixed
         /// PS layout.
         /// </summary>
-        const string ShortCutKey_file = "C:\\ProgramData\\OEM\\ConceptD Palette\\CDPKBshortcut\\ShortCutKey_file";
+        public const string ShortCutKey_file = "C:\\ProgramData\\OEM\\ConceptD Palette\\CDPKBshortcut\\ShortCutKey_file";
 
         /// <summary>
         /// Null until GetTaskWindows finds a layout for the program in front.
