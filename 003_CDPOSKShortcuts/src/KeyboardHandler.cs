@@ -49,7 +49,8 @@ namespace CDPOSKShortcuts
             }
             catch
             {
-                // The window's process may have ended in the meantime; the fixed layout is used.
+                // The window's process may have ended in the meantime; DefaultKeyboardStyle_XML keeps
+                // its value, so the layout shown stays (the fixed one while it is still null).
                 return false;
             }
         }
