@@ -28,6 +28,16 @@ namespace CDPOSKShortcuts
         [DllImport("user32.dll")]
         static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint lpdwProcessId);
 
+        /// <summary>
+        /// ShortCutKey_file\&lt;name&gt;\Default.xaml, or null when that file does not exist. Every
+        /// layout path is built here, since ChangeKeyboardStyle compares paths exactly.
+        /// </summary>
+        public static string LayoutPath(string name)
+        {
+            string layout = Path.Combine(ShortCutKey_file, name, "Default.xaml");
+            return File.Exists(layout) ? layout : null;
+        }
+
         public bool GetTaskWindows()
         {
             try
@@ -38,10 +48,8 @@ namespace CDPOSKShortcuts
 
                 uint processId;
                 GetWindowThreadProcessId(hWnd, out processId);
-                string processName = Process.GetProcessById((int)processId).ProcessName;
-
-                string layout = Path.Combine(ShortCutKey_file, processName, "Default.xaml");
-                if (!File.Exists(layout))
+                string layout = LayoutPath(Process.GetProcessById((int)processId).ProcessName);
+                if (layout == null)
                     return false;
 
                 DefaultKeyboardStyle_XML = layout;

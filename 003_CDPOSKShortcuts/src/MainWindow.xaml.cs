@@ -22,13 +22,12 @@ namespace CDPOSKShortcuts
             InitializeComponent();
             viewModel = (ViewModel)DataContext;
 
-            // Paths are built as GetTaskWindows builds them, since ChangeKeyboardStyle compares them
-            // exactly; like GetTaskWindows, only folders holding Default.xaml are layouts.
+            // Like GetTaskWindows, only folders holding Default.xaml are layouts.
             List<string> layouts = new List<string>();
             foreach (string folder in Directory.GetDirectories(KeyboardHandler.ShortCutKey_file))
             {
-                string layout = Path.Combine(KeyboardHandler.ShortCutKey_file, Path.GetFileName(folder), "Default.xaml");
-                if (File.Exists(layout))
+                string layout = KeyboardHandler.LayoutPath(Path.GetFileName(folder));
+                if (layout != null)
                     layouts.Add(layout);
             }
             viewModel.LoadKeyboardStyle(layouts);
