@@ -45,7 +45,7 @@ namespace VALNEVIKToastCreatorCS
 
         public ToastTemplate.ToastTemplateID templateID;
         public bool enableToast;
-        public bool templateParseResult = false;
+        public bool templateParseResult = true;
         ResourceDictionary langRd;
 
         public ToastLaunchArgumentParser(string[] args)
@@ -228,11 +228,18 @@ namespace VALNEVIKToastCreatorCS
         {
             try
             {
-                // If the parent culture has no matching xaml, LoadComponent throws and the catch
-                // loads English. The registry override is then never read.
-                langRd = App.LoadComponent(new Uri($@"/VALNEVIKToastCreatorCS;component/Lang/" + CultureInfo.CurrentUICulture.Parent.Name + ".xaml", UriKind.Relative)) as ResourceDictionary; // system default language
+                // If the parent culture has no matching xaml, English is loaded instead and the
+                // registry override below is still read.
+                try
+                {
+                    langRd = App.LoadComponent(new Uri($@"/VALNEVIKToastCreatorCS;component/Lang/" + CultureInfo.CurrentUICulture.Parent.Name + ".xaml", UriKind.Relative)) as ResourceDictionary; // system default language
+                }
+                catch
+                {
+                    langRd = App.LoadComponent(new Uri($@"/VALNEVIKToastCreatorCS;component/Lang/en.xaml", UriKind.Relative)) as ResourceDictionary;
+                }
 
-                RegistryKey myKey = Registry.LocalMachine.OpenSubKey(
+                using RegistryKey myKey = Registry.LocalMachine.OpenSubKey(
                         @"SOFTWARE\OEM\ConceptD Palette", false);
                 if (myKey != null)
                 {
@@ -294,10 +301,9 @@ namespace VALNEVIKToastCreatorCS
 
         public void LaunchToast()
         {
-            // Both flags must be set for anything to show. templateParseResult only becomes true
-            // when a "templateID" argument parsed as an integer, so the layout picked
-            // automatically in the constructor is shown only if such an argument was also given,
-            // for example templateID 0.
+            // Both flags must be set for anything to show. templateParseResult is false only when
+            // a "templateID" argument was given and did not parse as an integer; without one, the
+            // layout picked automatically in the constructor is shown.
             if (enableToast == false || templateParseResult == false)
                 return;
 
