@@ -30,15 +30,22 @@ public partial class App : Application
 
             // Keeps the app alive while the main window is built.
             Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
-            main_windows = new MainWindow();
-            main_windows.Show();
+            // Under App.Main, InitializeComponent sets StartupUri and WPF opens MainWindow.xaml
+            // after this method, so the window is made here only when no StartupUri is set.
+            if (StartupUri == null)
+            {
+                main_windows = new MainWindow();
+                main_windows.Show();
+            }
         }
         catch
         {
-            // an empty statement    
+            // No window may exist, so the app would never see its last window close: end Run and
+            // let Startup.Main log the exception.
+            throw;
         }
 
-        // Runs even if startup threw, so closing the last window always ends the app.
+        // Once startup has succeeded, closing the last window ends the app.
         Current.ShutdownMode = ShutdownMode.OnLastWindowClose;
     }
 

@@ -112,9 +112,13 @@ namespace SysaRen
             {
                 if (key.GetValue("Scale") != null)
                 {
-                    // The default of 36 is only used when the key is absent. A Scale value in the
-                    // registry replaces it.
+                    // The default of 36 is used when the key or its Scale value is absent. A Scale
+                    // value in the registry replaces it.
                     _scale = (int)key.GetValue("Scale", null);
+                }
+                else
+                {
+                    _scale = 36;
                 }
                 key.Close();
             }
@@ -269,9 +273,9 @@ namespace SysaRen
                                     sampleX = _mouseposition.X - dealt_center + i;
                                     sampleY = _mouseposition.Y - dealt_center + j1;
 
-                                    // Screen positions left of or above the origin are drawn
-                                    // white.
-                                    if (sampleX < 0 | sampleY < 0)
+                                    // Screen positions outside the capture, including the
+                                    // neighbouring pixel read below, are drawn white.
+                                    if (sampleX < 0 | sampleY < 0 | sampleX + (x1 >= _scale ? 1 : 0) >= screen_capture.Width() | sampleY + (y1 >= _scale ? 1 : 0) >= screen_capture.Height())
                                     {
                                         fast_image.SetPixel(drawPixel_x, drawPixel_y, Color.White);
                                     }
@@ -313,7 +317,10 @@ namespace SysaRen
                 fast_image.Unlock(true);
                 screen_capture.Unlock(true);
 
+                // Only the newest bitmap is painted, so the one it replaces is released.
+                Bitmap previous = _bitmap;
                 _bitmap = fast_image.Bitmap();
+                previous?.Dispose();
 
             }
             catch (Exception ex)
@@ -321,6 +328,7 @@ namespace SysaRen
                 // Both bitmaps are unlocked on the error path too, the same as on success.
                 fast_image.Unlock(true);
                 screen_capture.Unlock(true);
+                fast_image.Bitmap().Dispose();
 
                 TsDotNetLib.Log.LogWrite(_log, TsDotNetLib.LogType.ERROR, System.Reflection.MethodBase.GetCurrentMethod().Name, "ex = " + ex.ToString());
             }
@@ -344,7 +352,7 @@ namespace SysaRen
 
                 // Inset by 2 and drawn with a 4-pixel white pen, this rounds off the window
                 // corners over the grey frame.
-                RectangleF m_rect = new RectangleF(2, 2, _bitmap.Width - 4.5f, _bitmap.Height - 4.5f);
+                RectangleF m_rect = new RectangleF(2, 2, FastPixel_lenth - 4.5f, FastPixel_lenth - 4.5f);
                 Pen _pen3 = new Pen(Color.White, 4);
                 GraphicsPath path3 = GenerateRoundedRectangle(m_rect, 2);
 
