@@ -1,5 +1,4 @@
 using System;
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -10,15 +9,10 @@ using TsDotNetLib;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
-using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
-using Microsoft.Toolkit.Uwp.Notifications;
 using Microsoft.QueryStringDotNET;
 using System.Windows;
-using System.Globalization;
 
 namespace VALNEVIKToastCreatorCS
 {
@@ -515,9 +509,8 @@ namespace VALNEVIKToastCreatorCS
     }
 
     /// <summary>
-    /// Each builder writes its own number into the launch and button arguments as "Template_Id".
-    /// The receiver can then tell which layout produced a click. These numbers must stay equal to
-    /// the enum values below.
+    /// Each builder writes the number of its own layout in ToastTemplateID into the launch and
+    /// button arguments as "Template_Id". The receiver can then tell which layout produced a click.
     /// </summary>
     public class ToastTemplate
     {
@@ -547,7 +540,7 @@ namespace VALNEVIKToastCreatorCS
         /// </summary>
         public static void NoButton(IDictionary<string, string> Text, string launchAction = "launchApp")
         {
-            int template_Id = 1;
+            int template_Id = (int)ToastTemplateID.NoButtonToast;
 
             var content = new ToastContent()
             {
@@ -592,7 +585,7 @@ namespace VALNEVIKToastCreatorCS
 
         public static void LogoNoButton(IDictionary<string, string> Text, IDictionary<string, string> Image, string launchAction = "launchApp")
         {
-            int template_Id = 2;
+            int template_Id = (int)ToastTemplateID.LogoNoButtonToast;
 
             var content = new ToastContent()
             {
@@ -643,7 +636,7 @@ namespace VALNEVIKToastCreatorCS
         /// </summary>
         public static void TwoButtons(IDictionary<string, string> Text, IDictionary<string, string> Button, string submitAction, string launchAction = "launchApp")
         {
-            int template_Id = 3;
+            int template_Id = (int)ToastTemplateID.TwoButtonsToast;
 
             var content = new ToastContent()
             {
@@ -698,7 +691,7 @@ namespace VALNEVIKToastCreatorCS
         /// </summary>
         public static void LogoAndTwoButtons(IDictionary<string, string> Text, IDictionary<string, string> Button, IDictionary<string, string> Image, string submitAction, string launchAction = "launchApp")
         {
-            int template_Id = 4;
+            int template_Id = (int)ToastTemplateID.LogoTwoButtonsToast;
 
             var content = new ToastContent()
             {
@@ -759,7 +752,7 @@ namespace VALNEVIKToastCreatorCS
         /// </summary>
         public static void LogoAndTwoImageButtons(IDictionary<string, string> Text, IDictionary<string, string> Button, IDictionary<string, string> Image, string submitAction, string blockAction, string launchAction = "launchApp")
         {
-            int template_Id = 5;
+            int template_Id = (int)ToastTemplateID.LogoTwoImageButtonsToast;
 
             var content = new ToastContent()
             {
@@ -825,8 +818,7 @@ namespace VALNEVIKToastCreatorCS
             string blockAction,
             string launchAction = "launchApp")
         {
-            // This value must match LogoThreeImageButtonsToast in ToastTemplateID.
-            int template_Id = 6;
+            int template_Id = (int)ToastTemplateID.LogoThreeImageButtonsToast;
 
             var content = new ToastContent()
             {
