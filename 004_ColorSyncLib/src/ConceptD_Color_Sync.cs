@@ -161,10 +161,10 @@ namespace ColorSyncLib
 
                 // Raw modes 0x10 and 0x11 are folded into 0x13 (19) and 0x14 (20) before the
                 // per-model remapping below, so the checks for 19 also catch raw 0x10.
-                if (currentProfile == 0x10)
-                    currentProfile = 0x13;
-                else if (currentProfile == 0x11)
-                    currentProfile = 0x14;
+                if (currentProfile == Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2)
+                    currentProfile = Alririo_MCCS_API.VCP_CALIBRATION1_MODE;
+                else if (currentProfile == Alririo_MCCS_API.VCP_CALIBRATION2_MODE_0XE2)
+                    currentProfile = Alririo_MCCS_API.VCP_CALIBRATION2_MODE;
 
 
                 if (string.Compare(CONCEPTD_MONITOR_CP3271K_P, modelName, false) == 0) //DM is CP
@@ -173,12 +173,12 @@ namespace ColorSyncLib
                     // sends mode 0xE when asked for 0x12.
                     if (currentProfile == 14)
                     {
-                        currentProfile = 18;
+                        currentProfile = Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE;
                     }
                     //DCI-P3 cannot be distinguished, return adobeRGB
-                    else if ((currentProfile == 19) && (Alririo_MCCS_API.IsAdobeRGB_ColorSpace_Calibration_Mode()))
+                    else if ((currentProfile == Alririo_MCCS_API.VCP_CALIBRATION1_MODE) && (Alririo_MCCS_API.IsAdobeRGB_ColorSpace_Calibration_Mode()))
                     {
-                        currentProfile = 8; //AdobeRGB
+                        currentProfile = Alririo_MCCS_API.VCP_ADOBERGB_MODE;
                     }
                 }
                 else if (string.Compare(CONCEPTD_MONITOR_CM2241W, modelName, false) == 0) //DM is CM
@@ -187,18 +187,18 @@ namespace ColorSyncLib
                     // this model maps to the custom colour space.
                     if (currentProfile == 14)
                     {
-                        currentProfile = 16;
+                        currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE;
                     }
-                    else if (currentProfile == 19)
+                    else if (currentProfile == Alririo_MCCS_API.VCP_CALIBRATION1_MODE)
                     {
                         if (Alririo_MCCS_API.IsP3D65_22_ColorSpace_Calibration_Mode())
-                            currentProfile = 14;    //Custom(D65, Gamma 2.2)
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA22_MODE;    //Custom(D65, Gamma 2.2)
                         else if (Alririo_MCCS_API.IsP3DCI_26_ColorSpace_Calibration_Mode())
-                            currentProfile = 18;
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE;
                         else if (Alririo_MCCS_API.IsP3DCI_22_ColorSpace_Calibration_Mode())
-                            currentProfile = 17;  //DCI-P3(D63, Gamma 2.2)
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA22_MODE;
                         else if (Alririo_MCCS_API.IsP3D65_26_ColorSpace_Calibration_Mode())
-                            currentProfile = 16;
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE;
                     }
                 }
                 else
@@ -206,18 +206,18 @@ namespace ColorSyncLib
                     // Models other than the two known ones use the same remapping as CM2241W.
                     if (currentProfile == 14)
                     {
-                        currentProfile = 16;
+                        currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE;
                     }
-                    else if (currentProfile == 19)
+                    else if (currentProfile == Alririo_MCCS_API.VCP_CALIBRATION1_MODE)
                     {
                         if (Alririo_MCCS_API.IsP3D65_22_ColorSpace_Calibration_Mode())
-                            currentProfile = 14;    //Custom(D65, Gamma 2.2)
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA22_MODE;    //Custom(D65, Gamma 2.2)
                         else if (Alririo_MCCS_API.IsP3DCI_26_ColorSpace_Calibration_Mode())
-                            currentProfile = 18;
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE;
                         else if (Alririo_MCCS_API.IsP3DCI_22_ColorSpace_Calibration_Mode())
-                            currentProfile = 17;  //DCI-P3(D63, Gamma 2.2)
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA22_MODE;
                         else if (Alririo_MCCS_API.IsP3D65_26_ColorSpace_Calibration_Mode())
-                            currentProfile = 16;
+                            currentProfile = Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE;
                     }
                 }
 
@@ -239,36 +239,36 @@ namespace ColorSyncLib
             // 0x40000 (bit 18) gives 18. A value with several bits truncates to the highest bit;
             // zero or negative input makes Log return -infinity or NaN, so the cast result is not
             // meaningful.
-            targetProfile = (UInt32)Math.Log((double)ColorProfile, 2);
+            targetProfile = (UInt32)Math.Log(ColorProfile, 2);
 
 
             // Only modes 0 to 0x12 (18) are accepted; anything higher returns -2, the same code
             // used for an invalid index or model name.
-            if (((targetProfile < 0) || (targetProfile > 0x12)) || (modelIndex < 0) || (!modelName.Contains(CONCEPTD_MODLE_MODEL_NAME_TAG_CM) && !modelName.Contains(CONCEPTD_MODLE_MODEL_NAME_TAG_CP)) )
+            if (((targetProfile < 0) || (targetProfile > Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE)) || (modelIndex < 0) || (!modelName.Contains(CONCEPTD_MODLE_MODEL_NAME_TAG_CM) && !modelName.Contains(CONCEPTD_MODLE_MODEL_NAME_TAG_CP)) )
                 return -2;
 
             if (MCCS_status == true)
             {
                 if (string.Compare(CONCEPTD_MONITOR_CP3271K_P, modelName, false) == 0) //DM is CP
                 {
-                    if ( targetProfile == 0x12 )
+                    if ( targetProfile == Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE )
                     {
                         return Alririo_MCCS_API.SetProfile(0xE);
                     }
-                    else if ((targetProfile == 0x11) || (targetProfile == 0xE) || (targetProfile == 0x10))
+                    else if ((targetProfile == Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA22_MODE) || (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA22_MODE) || (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE))
                     {
                         return -2;
                     }
-                    else if (targetProfile == 8) //AdobeRGB
+                    else if (targetProfile == Alririo_MCCS_API.VCP_ADOBERGB_MODE)
                     {
                         // AdobeRGB is reached by first switching to display mode 0x10, then
                         // selecting colour space 0 once the monitor has had time to apply the mode
                         // change.
-                        if (Alririo_MCCS_API.SetProfile(0x10) == 0)
+                        if (Alririo_MCCS_API.SetProfile(Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2) == 0)
                         {
                             Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
-                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(0))
+                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(Alririo_MCCS_API.VCP_COLOR_SPACE_ADOBERGB))
                             {
                                 return 0;
                             }
@@ -285,13 +285,13 @@ namespace ColorSyncLib
                     // colour space 0x4, gamma, then R, G and B gains. Each step waits for the
                     // previous one to settle, and any failure stops the chain and returns -1,
                     // which can leave the monitor partly configured.
-                    if (targetProfile == 0xE) //Custom(D65, Gamma 2.2)
+                    if (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA22_MODE) //Custom(D65, Gamma 2.2)
                     {
-                        if (Alririo_MCCS_API.SetProfile(0x10) == 0)
+                        if (Alririo_MCCS_API.SetProfile(Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2) == 0)
                         {
                             Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
-                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(0x4)) //Custom
+                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(Alririo_MCCS_API.VCP_COLOR_SPACE_DCIP3)) //Custom
                             {
                                 Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
@@ -316,13 +316,13 @@ namespace ColorSyncLib
 
                         return -1;
                     }
-                    else if (targetProfile == 0x10) //Custom(D65, Gamma 2.6)
+                    else if (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D65_GAMMA26_MODE) //Custom(D65, Gamma 2.6)
                     {
-                        if (Alririo_MCCS_API.SetProfile(0x10) == 0)
+                        if (Alririo_MCCS_API.SetProfile(Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2) == 0)
                         {
                             Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
-                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(0x4)) //Custom
+                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(Alririo_MCCS_API.VCP_COLOR_SPACE_DCIP3)) //Custom
                             {
                                 Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
@@ -347,13 +347,13 @@ namespace ColorSyncLib
 
                         return -1;
                     }
-                    else if (targetProfile == 0x11) //DCI-P3(D63, Gamma 2.2)
+                    else if (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA22_MODE) //DCI-P3(D63, Gamma 2.2)
                     {
-                        if (Alririo_MCCS_API.SetProfile(0x10) == 0)
+                        if (Alririo_MCCS_API.SetProfile(Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2) == 0)
                         {
                             Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
-                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(0x4)) //Custom
+                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(Alririo_MCCS_API.VCP_COLOR_SPACE_DCIP3)) //Custom
                             {
                                 Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
@@ -380,13 +380,13 @@ namespace ColorSyncLib
 
                         return -1;
                     }
-                    else if (targetProfile == 0x12) //DCI-P3(D63, Gamma 2.6)
+                    else if (targetProfile == Alririo_MCCS_API.VCP_DCIP3_D63_GAMMA26_MODE) //DCI-P3(D63, Gamma 2.6)
                     {
-                        if (Alririo_MCCS_API.SetProfile(0x10) == 0)
+                        if (Alririo_MCCS_API.SetProfile(Alririo_MCCS_API.VCP_CALIBRATION1_MODE_0XE2) == 0)
                         {
                             Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
-                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(0x4)) //Custom
+                            if (Alririo_MCCS_API.Monitor_Set_ColorSpace(Alririo_MCCS_API.VCP_COLOR_SPACE_DCIP3)) //Custom
                             {
                                 Thread.Sleep(SET_DISPLAY_MODE_LATENCY);
 
