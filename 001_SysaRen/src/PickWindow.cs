@@ -217,7 +217,7 @@ namespace SysaRen
                 _bitmap_screenCapture = screenCapture;
                 _mouseposition = mouseposition;
 
-                fastPixelTest();
+                DrawMagnifiedImage();
             }
             catch (Exception ex)
             {
@@ -225,7 +225,7 @@ namespace SysaRen
             }
         }
 
-        public void fastPixelTest()
+        public void DrawMagnifiedImage()
         {
             FastPixel fast_image = new FastPixel(new Bitmap(FastPixel_lenth, FastPixel_lenth));
             FastPixel screen_capture = new FastPixel(_bitmap_screenCapture);
@@ -234,9 +234,9 @@ namespace SysaRen
             {
                 // Integer division sets the grid size. With a 96-pixel window and _scale 14: 6
                 // cells, dealt_center 3, dealt_up 96 - 84 = 12, and _fix_center 7 - (48 - 42) = 1.
-                imageWidth_Heigh = (int)Math.Round((double)(FastPixel_lenth / _scale));
+                imageWidth_Heigh = FastPixel_lenth / _scale;
 
-                dealt_center = (int)Math.Round((double)(imageWidth_Heigh / 2));
+                dealt_center = imageWidth_Heigh / 2;
 
                 //位移誤差
                 int dealt_up = (FastPixel_lenth) - (_scale * imageWidth_Heigh);
@@ -342,7 +342,7 @@ namespace SysaRen
                 // larger on every side, so the marker shows on both dark and light pixels. At dpi
                 // 1.0 these are (41,41,14,14) and (39,39,18,18).
                 RectangleF m_rect_1 = new RectangleF(dealt_center * _scale - _fix_center, dealt_center * _scale - _fix_center, _scale, _scale);
-                RectangleF m_rect_2 = new RectangleF(dealt_center * _scale - + 2 - _fix_center, dealt_center * _scale - 2 - _fix_center, _scale + 4, _scale + 4);
+                RectangleF m_rect_2 = new RectangleF(dealt_center * _scale - 2 - _fix_center, dealt_center * _scale - 2 - _fix_center, _scale + 4, _scale + 4);
                 Pen _pen = new Pen(Color.Black, 2);
                 Pen _pen2 = new Pen(Color.White, 2);
                 GraphicsPath path = GenerateRoundedRectangle(m_rect_1, 1);

@@ -41,11 +41,9 @@ namespace SysaRen
                 }
                 else
                 {
-                    IntPtr c_hWnd = IntPtr.Zero;
-
                     // Matched by exact window title only; if no window has that title, the second
                     // launch exits silently.
-                    c_hWnd = FindWindow(null, "SysaRen");
+                    IntPtr c_hWnd = FindWindow(null, "SysaRen");
                     if (c_hWnd != IntPtr.Zero)
                     {
                         SetForegroundWindow(c_hWnd);
