@@ -71,7 +71,7 @@ namespace CDPOSKShortcuts
                                double borderwidth, double borderheight,
                                string hotkey, string outerRectStyle, double outerwidth, double outerheight,System.Windows.Media.Color outercolor_,
                                string innerRectStyle,double innerwidth,double innerheight,System.Windows.Media.Color color,
-                               string innerStyle,double innerfontwidth,double innerfontheight,double innerRec_font_gap, double innerFont_left_margin, System.Windows.Media.Color fontcolor,
+                               string innerStyle,double innerfontwidth,double innerfontheight,double innerFont_top_margin, double innerFont_left_margin, System.Windows.Media.Color fontcolor,
                                string enable_, string name,string word_,
                                string InnerFont_style_2, double InnerFont_width_2, double InnerFont2_height, double InnerFont2_top_margin, double InnerFont2_left_margin, System.Windows.Media.Color font2_color,
                                string InnerFont_style_3, double InnerFont_width_3, double InnerFont3_height, double InnerFont3_top_margin, double InnerFont3_left_margin, System.Windows.Media.Color font3_color)
@@ -104,8 +104,7 @@ namespace CDPOSKShortcuts
             // edge, then forward by the margin. With outerwidth 60 and left margin 8 this gives
             // -30 + 8 = -22. With outerheight 40 and top margin 5 it gives -20 + 5 = -15.
             innerfontwidth_Canvasleft = -outerwidth / 2 + innerFont_left_margin;
-            // For the first label the top margin arrives as innerRec_font_gap.
-            innerfontwidth_Canvastop = -outerheight / 2 + innerRec_font_gap;
+            innerfontwidth_Canvastop = -outerheight / 2 + innerFont_top_margin;
             innerfontwidth_Canvasleft_2 = -outerwidth / 2 + InnerFont2_left_margin;
             innerfontwidth_Canvastop_2 = -outerheight / 2 + InnerFont2_top_margin;
             innerfontwidth_Canvasleft_3 = -outerwidth / 2 + InnerFont3_left_margin;
@@ -678,7 +677,7 @@ namespace CDPOSKShortcuts
         {
             _utilities = new Utilities();
             keyH = new KeyboardHandler();
-            bool log = keyH.GetTaskWindows();
+            keyH.GetTaskWindows();
 
             var defaultKeyboardStyle = keyH.DefaultKeyboardStyle_XML;
             // Only null falls back to the fixed path. Any other value, empty or not, goes straight
@@ -776,13 +775,12 @@ namespace CDPOSKShortcuts
             // collection duplicates every key.
             XmlDocument xml = new XmlDocument();
 
-            string xml_path = keyboardstyle_XML;
             // A missing or malformed file throws here, before any key is added.
-            xml.Load(xml_path);
+            xml.Load(keyboardstyle_XML);
 
             int color_a, color_r, color_g, color_b;
             int clr_color_a, clr_color_r, clr_color_g, clr_color_b;
-            int font2_color_a, font2_color_r, font2_color_g, font2_color_b;
+            int innerFont_color_a, innerFont_color_r, innerFont_color_g, innerFont_color_b;
             int innerFont2_color_a, innerFont2_color_r, innerFont2_color_g, innerFont2_color_b;
             int innerFont3_color_a, innerFont3_color_r, innerFont3_color_g, innerFont3_color_b;
 
@@ -830,10 +828,10 @@ namespace CDPOSKShortcuts
                     {
                         // Alpha 0 makes the outer fill fully transparent, so colour attributes are
                         // not needed on these keys. Only the style is read from the file.
-                        color_a = Int32.Parse("0", System.Globalization.CultureInfo.InvariantCulture);
-                        color_r = Int32.Parse("137", System.Globalization.CultureInfo.InvariantCulture);
-                        color_g = Int32.Parse("137", System.Globalization.CultureInfo.InvariantCulture);
-                        color_b = Int32.Parse("137", System.Globalization.CultureInfo.InvariantCulture);
+                        color_a = 0;
+                        color_r = 137;
+                        color_g = 137;
+                        color_b = 137;
                         _outerRectStyle = xd.Attributes.GetNamedItem("style").Value;
                     }
                     else
@@ -859,19 +857,18 @@ namespace CDPOSKShortcuts
                     clr_color_b = 0;
 
                     _innerRectStyle = "";
-                    // Despite the font2_ names, this child's size, margins and colour feed the
-                    // first label: Innerfontwidth/height and Fontcolor. The innerFont2_ values
-                    // feed label 2 and innerFont3_ feed label 3.
+                    // This child's size, margins and colour feed the first label:
+                    // Innerfontwidth/height and Fontcolor. The innerFont2_ values feed label 2 and
+                    // innerFont3_ feed label 3.
                     XmlNode xd1 = childrenNode.ChildNodes[1];
                     innerWidth = Double.Parse(xd1.Attributes.GetNamedItem("width").Value, System.Globalization.CultureInfo.InvariantCulture);
                     innerHeight = Double.Parse(xd1.Attributes.GetNamedItem("height").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    // Passed to the constructor as innerRec_font_gap.
                     innerFont_top_margin = Double.Parse(xd1.Attributes.GetNamedItem("top_margin").Value, System.Globalization.CultureInfo.InvariantCulture);
                     innerFont_left_margin = Double.Parse(xd1.Attributes.GetNamedItem("left_margin").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    font2_color_a = Int32.Parse(xd1.Attributes.GetNamedItem("color_a").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    font2_color_r = Int32.Parse(xd1.Attributes.GetNamedItem("color_r").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    font2_color_g = Int32.Parse(xd1.Attributes.GetNamedItem("color_g").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    font2_color_b = Int32.Parse(xd1.Attributes.GetNamedItem("color_b").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    innerFont_color_a = Int32.Parse(xd1.Attributes.GetNamedItem("color_a").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    innerFont_color_r = Int32.Parse(xd1.Attributes.GetNamedItem("color_r").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    innerFont_color_g = Int32.Parse(xd1.Attributes.GetNamedItem("color_g").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    innerFont_color_b = Int32.Parse(xd1.Attributes.GetNamedItem("color_b").Value, System.Globalization.CultureInfo.InvariantCulture);
 
                     _innerStyle = xd1.Attributes.GetNamedItem("style").Value;
 
@@ -904,7 +901,7 @@ namespace CDPOSKShortcuts
                     rectangles_Raptor.Add(new RectangleViewModel(position_x, position_y, _selectedRectStyle, rectWidth, rectHeight, hotkey,
                                                                  _outerRectStyle, rectWidth, rectHeight, Color.FromArgb((byte)color_a, (byte)color_r, (byte)color_g, (byte)color_b),
                                                                  _innerRectStyle, clrWidth, clrHeight, Color.FromArgb((byte)clr_color_a, (byte)clr_color_r, (byte)clr_color_g, (byte)clr_color_b),
-                                                                 _innerStyle, innerWidth, innerHeight, innerFont_top_margin, innerFont_left_margin, Color.FromArgb((byte)font2_color_a, (byte)font2_color_r, (byte)font2_color_g, (byte)font2_color_b),
+                                                                 _innerStyle, innerWidth, innerHeight, innerFont_top_margin, innerFont_left_margin, Color.FromArgb((byte)innerFont_color_a, (byte)innerFont_color_r, (byte)innerFont_color_g, (byte)innerFont_color_b),
                                                                  enableStatus, name, word,
                                                                  _innerStyle_2, innerfontWidth_2, innerfontHeight_2, innerFont_top_margin_2, innerFont_left_margin_2, Color.FromArgb((byte)innerFont2_color_a, (byte)innerFont2_color_r, (byte)innerFont2_color_g, (byte)innerFont2_color_b),
                                                                  _innerStyle_3, innerfontWidth_3, innerfontHeight_3, innerFont_top_margin_3, innerFont_left_margin_3, Color.FromArgb((byte)innerFont3_color_a, (byte)innerFont3_color_r, (byte)innerFont3_color_g, (byte)innerFont3_color_b)
